@@ -1,6 +1,5 @@
 // Faz o papel do motor: monta a cena e joga um quadro por linha da entrada padrão.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -52,6 +51,5 @@ Vector3[] blocks = Enumerable.Range(0, chunk.childCount).Select(i => chunk.GetCh
 Console.WriteLine($"Mapa de alturas do chunk {chunkCoord} (uma linha por z):");
 for (int z = chunkCoord.y * loader.chunkSize; z < (chunkCoord.y + 1) * loader.chunkSize; z++)
 {
-    IEnumerable<float> row = Enumerable.Range(chunkCoord.x * loader.chunkSize, loader.chunkSize).Select(x => blocks.Where(b => b.x == x && b.z == z).Max(b => b.y));
-    Console.WriteLine(string.Join(" ", row));
+    Console.WriteLine(string.Join(" ", Enumerable.Range(chunkCoord.x * loader.chunkSize, loader.chunkSize).Select(x => blocks.Where(b => b.x == x && b.z == z).Max(b => b.y))));
 }

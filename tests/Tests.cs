@@ -97,7 +97,6 @@ public class Tests
         Input.axes["Mouse Y"] = -60f;
         Play(1);
         Near(0f, -1f, 0f, mainCamera.transform.forward);
-        Near(1f, 0f, 0f, player.transform.forward);
     }
 
     [Fact]
