@@ -22,7 +22,7 @@ public record struct Vector3(float x, float y, float z)
 public record struct Quaternion(System.Numerics.Quaternion value)
 {
     // Graus, na ordem da Unity: z, depois x, depois y.
-    public static Quaternion Euler(float x, float y, float z) => new Quaternion(System.Numerics.Quaternion.CreateFromYawPitchRoll(y * MathF.PI / 180f, x * MathF.PI / 180f, z * MathF.PI / 180f));
+    public static Quaternion Euler(float x, float y, float z) => new Quaternion(System.Numerics.Quaternion.CreateFromYawPitchRoll(float.DegreesToRadians(y), float.DegreesToRadians(x), float.DegreesToRadians(z)));
 
     public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(a.value * b.value);
 
