@@ -54,12 +54,12 @@ public class Tests
         Assert.Equal("Chunk_-1_-1 Chunk_-1_0 Chunk_-1_1 Chunk_0_-1 Chunk_0_0 Chunk_0_1 Chunk_1_-1 Chunk_1_0 Chunk_1_1", Chunks(loader));
         foreach (Transform chunk in Children(loader.transform))
         {
-            Assert.All(Children(chunk), b => Assert.Equal((chunk.gameObject.name, material), ($"Chunk_{Mathf.FloorToInt(b.position.x / 4)}_{Mathf.FloorToInt(b.position.z / 4)}", b.GetComponent<Renderer>().material)));
+            Assert.All(Children(chunk), b => Assert.Equal((chunk.gameObject.name, material), ($"Chunk_{Mathf.FloorToInt(b.position.x / loader.chunkSize)}_{Mathf.FloorToInt(b.position.z / loader.chunkSize)}", b.GetComponent<Renderer>().material)));
         }
         IGrouping<(float, float), float>[] columns = Children(loader.transform).SelectMany(Children).GroupBy(b => (b.position.x, b.position.z), b => b.position.y).ToArray();
         Assert.Equal(144, columns.Length);
         Assert.All(columns, c => Assert.InRange(c.Max(), 0, loader.maxHeight));
-        Assert.All(columns, c => Assert.Equal(Enumerable.Range(-2, (int)c.Max() + 3).Select(y => (float)y), c.Order()));
+        Assert.All(columns, c => Assert.Equal(Enumerable.Range(-loader.subsoilDepth, (int)c.Max() + loader.subsoilDepth + 1).Select(y => (float)y), c.Order()));
         Assert.True(columns.Select(c => c.Max()).Distinct().Count() > 1);
         Assert.Equal((123.4f, 0f), (loader.offsetX, loader.offsetZ));
     }
